@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 
 namespace HalconDotNet
 {
@@ -20,6 +21,8 @@ namespace HalconDotNet
         public int Length => values.Length;
 
         public HTuple this[int index] => new HTuple(values[index]);
+
+        public HTuple TupleConcat(HTuple tuple) => new HTuple(values.Concat(tuple.values).ToArray());
 
         public static implicit operator double(HTuple tuple) => tuple.values[0];
 

@@ -154,15 +154,37 @@ namespace Plugin.OneDimension.Tests
             ui.linkControls6.SelectedIndex = ui.linkControls6.Items.Add("位姿");
             ui.Hide();
 
-            // 零件转 0.3 弧度并移到 (70, 110)
+            // 一个零件没有位姿：失败；下一个零件转 0.3 弧度并移到 (70, 110)，可运行多次
+            job.Outputs.Remove("位姿");
+            Output(() => Assert.False(tool.ExeModule()));
             Publish(list, 70, 110, 0.3);
             job.Outputs["图像"] = Draw(band, 70, 110, 0.3);
 
+            Run(tool);
             List<double[]> rows = Run(tool);
             double[] expected = { 52.62, 30.83, 46.71, 49.93, 20 };
             Assert.All(expected.Zip(new[] { rows[0][0], rows[0][1], rows[1][0], rows[1][1], rows[0][3] }, (e, a) => e - a), d => Assert.InRange(d, -0.5, 0.5));
             Run(unlinked);
             Assert.Equal(new double[] { 10, 8 }, new double[] { unlinked.newExpectLineStartRow[0], unlinked.newExpectLineStartCol[0] });
+        }
+
+        [Fact]
+        public void EachPoseOfAListMeasuresItsLine()
+        {
+            Onedimension tool = Add(Draw(band));
+            XYU first = new XYU(), second = new XYU();
+            first.Point.X = 50;
+            second.Point.X = 80;
+            first.Point.Y = second.Point.Y = 100;
+            job.Outputs["位姿"] = new List<XYU> { first, second };
+            tool.Linkstring4 = "位姿";
+            tool.GetImage();
+            tool.DataUp();
+
+            List<double[]> rows = Run(tool);
+
+            Assert.Equal(new double[] { 10, 10, 40, 40 }, rows.Select(r => r[0]));
+            Assert.Equal(new[] { 20, 36.056, 20 }, rows.Take(3).Select(r => r[3]));
         }
 
         // 定位模块发布位姿：XYU 或 List<XYU>
@@ -203,7 +225,8 @@ namespace Plugin.OneDimension.Tests
             UI_Onedimension.Instance = ui;
 
             tool.Linkstring0 = "无此输出";
-            Assert.Contains("获取对象失败", Output(() => tool.GetImage()));
+            Assert.Contains("获取对象失败", Output(() => Assert.False(tool.ExeModule())));
+            tool.Linkstring0 = null;
 
             job.Outputs.Remove("图像");
             Assert.False(tool.ExeModule());

@@ -409,7 +409,7 @@ namespace ZenviNo
                     DataType dataType = UI_Onedimension.Instance.linkControls6.DataType;
                     sender1 = unitCell.GeOutPutParamByName(Linkstring4, dataType);
 
-                    if (L_result0.Count > 0) L_result0.Clear();
+                    L_result0 = new List<XYU>();
 
                     try
                     {
@@ -448,6 +448,7 @@ namespace ZenviNo
             }
             catch
             {
+                Image = null;
                 UI_Out.M_instance.Output("获取对象失败", System.Drawing.Color.Red);
             }
         }
@@ -609,7 +610,7 @@ namespace ZenviNo
                             // 坐标转换
                             HHomMat2D hHomMat2D = new HHomMat2D();
                             hHomMat2D.VectorAngleToRigid(templatePose[0].Point.X, templatePose[0].Point.Y,
-                                templatePose[0].U, point1.Point.X, point1.Point.Y, point1.U);
+                                templatePose[0].U, L_result0[i].Point.X, L_result0[i].Point.Y, L_result0[i].U);
 
                             hHomMat2D.AffineTransPixel(L_regions[0].getModelData()[0], L_regions[0].getModelData()[1],
                                 out HTuple r1, out HTuple c1);
@@ -638,10 +639,10 @@ namespace ZenviNo
                     // 执行边缘测量
                     for (int i = 0; i < newExpectLineEndRow.Count; i++)
                     {
-                        double meaCentery = 0.5 * (newExpectLineStartRow[0] + newExpectLineEndRow[0]);
-                        double meaCenterx = 0.5 * (newExpectLineStartCol[0] + newExpectLineEndCol[0]);
-                        double sub_1 = newExpectLineStartRow[0] - newExpectLineEndRow[0];
-                        double sub_2 = newExpectLineEndCol[0] - newExpectLineStartCol[0];
+                        double meaCentery = 0.5 * (newExpectLineStartRow[i] + newExpectLineEndRow[i]);
+                        double meaCenterx = 0.5 * (newExpectLineStartCol[i] + newExpectLineEndCol[i]);
+                        double sub_1 = newExpectLineStartRow[i] - newExpectLineEndRow[i];
+                        double sub_2 = newExpectLineEndCol[i] - newExpectLineStartCol[i];
 
                         double angle = Math.Atan2(sub_1, sub_2);
                         double length1 = 0.5 * Math.Sqrt(sub_1 * sub_1 + sub_2 * sub_2);
@@ -656,10 +657,15 @@ namespace ZenviNo
                         hMeasuretemp.GenMeasureRectangle2(meaCentery, meaCenterx, angle, length1, length2,
                             hv_ImageheightROI1, hv_ImagewidthROI1, interpolation);
 
-                        // 执行边缘检测
+                        // 执行边缘检测，各条线的结果依次接上（距离为到下一边缘的）
                         Image.MeasurePos(hMeasuretemp, Sigma, AmplitudeThreshold, polarity, edgeSelect,
-                            out d1, out d2, out d3, out d4);
+                            out HTuple e1, out HTuple e2, out HTuple e3, out HTuple e4);
                         hMeasuretemp.ClearHandle();
+                        if (d1.Length > 0 && e1.Length > 0) d4 = d4.TupleConcat(Math.Sqrt(Math.Pow(e1[0] - d1[d1.Length - 1], 2) + Math.Pow(e2[0] - d2[d2.Length - 1], 2)));
+                        d1 = d1.TupleConcat(e1);
+                        d2 = d2.TupleConcat(e2);
+                        d3 = d3.TupleConcat(e3);
+                        d4 = d4.TupleConcat(e4);
                     }
 
                     // 处理检测结果
