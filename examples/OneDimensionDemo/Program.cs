@@ -46,7 +46,9 @@ namespace OneDimensionDemo
             for (int i = show ? 1 : 0; i < parts.Count; i++)
             {
                 Publish(job, parts[i]);
-                Console.WriteLine(parts[i][0] + " ExeModule: " + tool.ExeModule());
+                bool done = tool.ExeModule();
+                Console.WriteLine(parts[i][0] + " ExeModule: " + done);
+                if (!done) continue;
                 Console.WriteLine("序号\t行\t列\t幅度\t距离");
                 foreach (DataGridViewRow row in ui.dgv_matchResult.Rows)
                 {
@@ -66,6 +68,11 @@ namespace OneDimensionDemo
                 pose.Point.X = double.Parse(part[1]);
                 pose.Point.Y = double.Parse(part[2]);
                 job.Outputs["位姿"] = pose;
+            }
+            else
+            {
+                // 没有位姿的零件不沿用上一个零件的位姿
+                job.Outputs.Remove("位姿");
             }
         }
     }
