@@ -465,8 +465,8 @@ namespace ZenviNo
             HTuple column = new HTuple();
 
             // 振幅及距离值
-            HTuple hTuple2 = new HTuple();
-            HTuple hTuple3 = new HTuple();
+            HTuple amplitude = new HTuple();
+            HTuple distance = new HTuple();
 
             if (Linkstring4 != null)
             {
@@ -509,27 +509,27 @@ namespace ZenviNo
             }
 
             // 边界测量参数（显示中心/角度/长度等）
-            double mathCentery = 0.5 * (newExpectLineStartRow[0] + newExpectLineEndRow[0]);
-            double mathCenterx = 0.5 * (newExpectLineStartCol[0] + newExpectLineEndCol[0]);
+            double meaCentery = 0.5 * (newExpectLineStartRow[0] + newExpectLineEndRow[0]);
+            double meaCenterx = 0.5 * (newExpectLineStartCol[0] + newExpectLineEndCol[0]);
 
-            double sub_1 = newExpectLineStartRow[0] - newExpectLineEndRow[0];
-            double sub_2 = newExpectLineEndCol[0] - newExpectLineStartCol[0];
+            double dy = newExpectLineStartRow[0] - newExpectLineEndRow[0];
+            double dx = newExpectLineEndCol[0] - newExpectLineStartCol[0];
 
-            double angle = Math.Atan2(sub_1, sub_2);
-            double length1 = 0.5 * Math.Sqrt(sub_1 * sub_1 + sub_2 * sub_2);
+            double angle = Math.Atan2(dy, dx);
+            double length1 = 0.5 * Math.Sqrt(dy * dy + dx * dx);
             double length2 = RoiWidthLen2;
 
             // 获取图像大小
-            HTuple hv_ImageheightROI, hv_ImagewidthROI;
-            HOperatorSet.GetImageSize(Image, out hv_ImageheightROI, out hv_ImagewidthROI);
+            HTuple hv_ImageWidth, hv_ImageHeight;
+            HOperatorSet.GetImageSize(Image, out hv_ImageWidth, out hv_ImageHeight);
 
             // 创建测量矩形
             HMeasure hMeasure = new HMeasure();
-            hMeasure.GenMeasureRectangle2(mathCentery, mathCenterx, angle, length1, length2,
-                hv_ImageheightROI, hv_ImagewidthROI, interpolation);
+            hMeasure.GenMeasureRectangle2(meaCentery, meaCenterx, angle, length1, length2,
+                hv_ImageWidth, hv_ImageHeight, interpolation);
 
             // 执行边缘检测
-            Image.MeasurePos(hMeasure, Sigma, AmplitudeThreshold, polarity, edgeSelect, out row, out column, out hTuple2, out hTuple3);
+            Image.MeasurePos(hMeasure, Sigma, AmplitudeThreshold, polarity, edgeSelect, out row, out column, out amplitude, out distance);
             hMeasure.ClearHandle();
 
             if (Image != null)
@@ -641,26 +641,26 @@ namespace ZenviNo
                     {
                         double meaCentery = 0.5 * (newExpectLineStartRow[i] + newExpectLineEndRow[i]);
                         double meaCenterx = 0.5 * (newExpectLineStartCol[i] + newExpectLineEndCol[i]);
-                        double sub_1 = newExpectLineStartRow[i] - newExpectLineEndRow[i];
-                        double sub_2 = newExpectLineEndCol[i] - newExpectLineStartCol[i];
+                        double dy = newExpectLineStartRow[i] - newExpectLineEndRow[i];
+                        double dx = newExpectLineEndCol[i] - newExpectLineStartCol[i];
 
-                        double angle = Math.Atan2(sub_1, sub_2);
-                        double length1 = 0.5 * Math.Sqrt(sub_1 * sub_1 + sub_2 * sub_2);
+                        double angle = Math.Atan2(dy, dx);
+                        double length1 = 0.5 * Math.Sqrt(dy * dy + dx * dx);
                         double length2 = RoiWidthLen2;
 
                         // 获取图像尺寸
-                        HTuple hv_ImageheightROI1, hv_ImagewidthROI1;
-                        HOperatorSet.GetImageSize(Image, out hv_ImageheightROI1, out hv_ImagewidthROI1);
+                        HTuple hv_ImageWidth, hv_ImageHeight;
+                        HOperatorSet.GetImageSize(Image, out hv_ImageWidth, out hv_ImageHeight);
 
                         // 创建测量矩形
-                        HMeasure hMeasuretemp = new HMeasure();
-                        hMeasuretemp.GenMeasureRectangle2(meaCentery, meaCenterx, angle, length1, length2,
-                            hv_ImageheightROI1, hv_ImagewidthROI1, interpolation);
+                        HMeasure hMeasure = new HMeasure();
+                        hMeasure.GenMeasureRectangle2(meaCentery, meaCenterx, angle, length1, length2,
+                            hv_ImageWidth, hv_ImageHeight, interpolation);
 
                         // 执行边缘检测，各条线的结果依次接上（距离为到下一边缘的）
-                        Image.MeasurePos(hMeasuretemp, Sigma, AmplitudeThreshold, polarity, edgeSelect,
+                        Image.MeasurePos(hMeasure, Sigma, AmplitudeThreshold, polarity, edgeSelect,
                             out HTuple e1, out HTuple e2, out HTuple e3, out HTuple e4);
-                        hMeasuretemp.ClearHandle();
+                        hMeasure.ClearHandle();
                         if (d1.Length > 0 && e1.Length > 0) d4 = d4.TupleConcat(Math.Sqrt(Math.Pow(e1[0] - d1[d1.Length - 1], 2) + Math.Pow(e2[0] - d2[d2.Length - 1], 2)));
                         d1 = d1.TupleConcat(e1);
                         d2 = d2.TupleConcat(e2);
