@@ -592,10 +592,10 @@ namespace ZenviNo
                     }
 
                     // 用于存储输出参数
-                    HTuple d1 = new HTuple();
-                    HTuple d2 = new HTuple();
-                    HTuple d3 = new HTuple();
-                    HTuple d4 = new HTuple();
+                    HTuple rows = new HTuple();
+                    HTuple columns = new HTuple();
+                    HTuple amplitudes = new HTuple();
+                    HTuple distances = new HTuple();
 
                     // 清除新的期望线
                     newExpectLineStartRow.Clear();
@@ -659,27 +659,27 @@ namespace ZenviNo
 
                         // 执行边缘检测，各条线的结果依次接上（距离为到下一边缘的）
                         Image.MeasurePos(hMeasure, Sigma, AmplitudeThreshold, polarity, edgeSelect,
-                            out HTuple e1, out HTuple e2, out HTuple e3, out HTuple e4);
+                            out HTuple row, out HTuple column, out HTuple amplitude, out HTuple distance);
                         hMeasure.ClearHandle();
-                        if (d1.Length > 0 && e1.Length > 0) d4 = d4.TupleConcat(Math.Sqrt(Math.Pow(e1[0] - d1[d1.Length - 1], 2) + Math.Pow(e2[0] - d2[d2.Length - 1], 2)));
-                        d1 = d1.TupleConcat(e1);
-                        d2 = d2.TupleConcat(e2);
-                        d3 = d3.TupleConcat(e3);
-                        d4 = d4.TupleConcat(e4);
+                        if (rows.Length > 0 && row.Length > 0) distances = distances.TupleConcat(Math.Sqrt(Math.Pow(row[0] - rows[rows.Length - 1], 2) + Math.Pow(column[0] - columns[columns.Length - 1], 2)));
+                        rows = rows.TupleConcat(row);
+                        columns = columns.TupleConcat(column);
+                        amplitudes = amplitudes.TupleConcat(amplitude);
+                        distances = distances.TupleConcat(distance);
                     }
 
                     // 处理检测结果
-                    if (d1.Length > 0)
+                    if (rows.Length > 0)
                     {
                         OneDimension edgePoints;
-                        for (int i = 0; i < d1.Length; i++)
+                        for (int i = 0; i < rows.Length; i++)
                         {
                             edgePoints = default(OneDimension);
-                            edgePoints.Row = Math.Round((double)d1[i], 3);
-                            edgePoints.Col = Math.Round((double)d2[i], 3);
-                            edgePoints.Amplitude = Math.Round((double)d3[i], 3);
-                            if (d4.Length > i)
-                                edgePoints.Distance = Math.Round((double)d4[i], 3);
+                            edgePoints.Row = Math.Round((double)rows[i], 3);
+                            edgePoints.Col = Math.Round((double)columns[i], 3);
+                            edgePoints.Amplitude = Math.Round((double)amplitudes[i], 3);
+                            if (distances.Length > i)
+                                edgePoints.Distance = Math.Round((double)distances[i], 3);
 
                             edgesPoints.Add(edgePoints);
                         }
@@ -725,9 +725,9 @@ namespace ZenviNo
                         if (CheckResult)
                         {
                             // 绘制检测到的点
-                            for (int z = 0; z < d1.Length; z++)
+                            for (int z = 0; z < rows.Length; z++)
                             {
-                                hXLDCont.GenCrossContourXld(d1[z], d2[z], 8, 0);
+                                hXLDCont.GenCrossContourXld(rows[z], columns[z], 8, 0);
                                 if (UI_Onedimension.Instance.Visible)
                                 {
                                     UI_Onedimension.Instance.hWindow_Final1.DispObj(hXLDCont, "blue");
@@ -745,7 +745,7 @@ namespace ZenviNo
                         UI_Onedimension.Instance.dgv_matchResult.Rows[index].Cells[1].Value = Math.Round(edgesPoints[i].Row, 3);
                         UI_Onedimension.Instance.dgv_matchResult.Rows[index].Cells[2].Value = Math.Round(edgesPoints[i].Col, 3);
                         UI_Onedimension.Instance.dgv_matchResult.Rows[index].Cells[3].Value = Math.Round(edgesPoints[i].Amplitude, 3);
-                        if (d4.Length > i) UI_Onedimension.Instance.dgv_matchResult.Rows[index].Cells[4].Value = Math.Round(edgesPoints[i].Distance, 3);
+                        if (distances.Length > i) UI_Onedimension.Instance.dgv_matchResult.Rows[index].Cells[4].Value = Math.Round(edgesPoints[i].Distance, 3);
 
                         // 避免界面假死
                         System.Windows.Forms.Application.DoEvents();
